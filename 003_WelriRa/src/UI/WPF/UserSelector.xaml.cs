@@ -4,8 +4,8 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using RegistrationTableEntries;
-using COMSLib;
+using static WelriRa.RegistrationTableEntries;
+using Coms;
 using WPFTools.Classes;
 using System.Runtime.CompilerServices;
 
