@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using System.Net.Mail;
+using System.Threading;
+using System.Threading.Tasks;
+using Coms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    public class EmailTests
+    {
+        static MailMessage Message(string Subject) => new MailMessage("support@mailer.example", "someone@mail.example", Subject, "Buzzer 1 maps to A1.");
+
+        /// <summary>
+        /// Sends one message with the SMTP stand-in listening, and gives the file it saved.
+        /// </summary>
+        static async Task<string> SendThroughStandIn(Func<MailMessage, Task> Send, string Subject)
+        {
+            string Folder = Directory.CreateTempSubdirectory().FullName;
+            using CancellationTokenSource Stop = new CancellationTokenSource();
+            Task Server = SmtpStandIn.Program.Run(Folder, Stop.Token);
+            try
+            {
+                await Send(Message(Subject));
+            }
+            finally
+            {
+                Stop.Cancel();
+                await Server;
+            }
+            return File.ReadAllText(Assert.Single(Directory.GetFiles(Folder)));
+        }
+
+        [Fact]
+        public async Task SendMailDeliversAfterRefusedPorts()
+        {
+            string Saved = await SendThroughStandIn(M => { Email.Instance.SendMail(M); return Task.CompletedTask; }, "Sync mail");
+
+            Assert.Contains("X-Envelope-To: someone@mail.example", Saved);
+            Assert.Contains("Subject: Sync mail", Saved);
+            Assert.Contains("Buzzer 1 maps to A1.", Saved);
+        }
+
+        [Fact]
+        public async Task SendMailAsyncDeliversAfterRefusedPorts()
+        {
+            string Saved = await SendThroughStandIn(M => Email.Instance.SendMailAsync(M), "Async mail");
+
+            Assert.Contains("X-Envelope-To: someone@mail.example", Saved);
+            Assert.Contains("Subject: Async mail", Saved);
+            Assert.Contains("Buzzer 1 maps to A1.", Saved);
+        }
+
+        [Fact]
+        public void SendMailWithNothingListeningThrows()
+        {
+            Exception Failure = Assert.Throws<Exception>(() => Email.Instance.SendMail(Message("Lost mail")));
+
+            Assert.Equal("Email failed to send on ports 25, 587 and 2525!", Failure.Message);
+        }
+    }
+}
