@@ -19,9 +19,9 @@ namespace Coms
         /// <summary>
         /// A relative file name is looked for beside the program's assemblies.
         /// </summary>
-        public void ReadConnectionFile(string File)
+        public void ReadConnectionFile(string FileName)
         {
-            ConnectionString = global::System.IO.File.ReadAllText(Path.Combine(AppContext.BaseDirectory, File)).Trim();
+            ConnectionString = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, FileName)).Trim();
         }
 
         public void ReadTables(params string[] Names)
