@@ -15,9 +15,9 @@ namespace Tests
         static MailMessage Message(string Subject) => new MailMessage("support@mailer.example", "someone@mail.example", Subject, "Buzzer 1 maps to A1.");
 
         /// <summary>
-        /// Sends one message with the SMTP stand-in listening, and gives the file it saved.
+        /// Sends one message with the SMTP stand-in listening, and checks the file it saved.
         /// </summary>
-        static async Task<string> SendThroughStandIn(Func<MailMessage, Task> Send, string Subject)
+        static async Task AssertDelivered(Func<MailMessage, Task> Send, string Subject)
         {
             string Folder = Directory.CreateTempSubdirectory().FullName;
             using CancellationTokenSource Stop = new CancellationTokenSource();
@@ -31,27 +31,23 @@ namespace Tests
                 Stop.Cancel();
                 await Server;
             }
-            return File.ReadAllText(Assert.Single(Directory.GetFiles(Folder)));
+            string Saved = File.ReadAllText(Assert.Single(Directory.GetFiles(Folder)));
+
+            Assert.Contains("X-Envelope-To: someone@mail.example", Saved);
+            Assert.Contains("Subject: " + Subject, Saved);
+            Assert.Contains("Buzzer 1 maps to A1.", Saved);
         }
 
         [Fact]
         public async Task SendMailDeliversAfterRefusedPorts()
         {
-            string Saved = await SendThroughStandIn(M => { Email.Instance.SendMail(M); return Task.CompletedTask; }, "Sync mail");
-
-            Assert.Contains("X-Envelope-To: someone@mail.example", Saved);
-            Assert.Contains("Subject: Sync mail", Saved);
-            Assert.Contains("Buzzer 1 maps to A1.", Saved);
+            await AssertDelivered(M => { Email.Instance.SendMail(M); return Task.CompletedTask; }, "Sync mail");
         }
 
         [Fact]
         public async Task SendMailAsyncDeliversAfterRefusedPorts()
         {
-            string Saved = await SendThroughStandIn(M => Email.Instance.SendMailAsync(M), "Async mail");
-
-            Assert.Contains("X-Envelope-To: someone@mail.example", Saved);
-            Assert.Contains("Subject: Async mail", Saved);
-            Assert.Contains("Buzzer 1 maps to A1.", Saved);
+            await AssertDelivered(M => Email.Instance.SendMailAsync(M), "Async mail");
         }
 
         [Fact]
