@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Linq;
-using System.Threading;
 using Tools;
 using WelriRa;
 using Xunit;
@@ -54,6 +53,19 @@ namespace Tests
         }
 
         [Fact]
+        public void ALoneRowOfAnotherMachineIsNotAdopted()
+        {
+            string[] OtherPrint = IdLib.SystemID.Select(Id => "other " + Id).ToArray();
+            Server.AddSystem("Other", OtherPrint);
+
+            Initialize();
+
+            Assert.NotEqual("Other", Settings.Default.System_ID);
+            Assert.Equal(OtherPrint, Server.Row("SELECT " + PrintColumns + " FROM Systems WHERE System_ID = @p0", "Other"));
+            Assert.Equal(2L, Server.Row("SELECT COUNT(*) FROM Systems")[0]);
+        }
+
+        [Fact]
         public void InitializeReplacesAStalePrintAndKeepsTheServersConfirmed()
         {
             Server.AddSystem("Mine", IdLib.SystemID.Select(Id => "old " + Id).ToArray(), 1);
@@ -79,8 +91,8 @@ namespace Tests
     {
         /// <summary>
         /// Run by OfflineInitializeKeepsThePrintLocally in a network namespace where no interface
-        /// is up, so that no server can be reached. Exits 0 once the local settings hold this
-        /// machine's print.
+        /// is up, so that no server can be reached. Exits 0 when the local settings hold this
+        /// machine's print as soon as Initialize returns.
         /// </summary>
         public static int Main()
         {
@@ -88,7 +100,7 @@ namespace Tests
             SystemLib.Instance.Initialize();
             Func<string[]> LocalPrint = () => new[] { Settings.Default.CPU_ID, Settings.Default.BIOS_ID, Settings.Default.HDD_ID,
                                                       Settings.Default.MOBO_ID, Settings.Default.VGA_ID, Settings.Default.MAC_ID };
-            return SpinWait.SpinUntil(() => LocalPrint().SequenceEqual(IdLib.SystemID), 5000) ? 0 : 1;
+            return LocalPrint().SequenceEqual(IdLib.SystemID) ? 0 : 1;
         }
     }
 }

@@ -39,7 +39,7 @@ namespace WelriRa
             Update();
         }
 
-        Action<int> UpdateLocalPrint = async (int x) =>
+        Action<int> UpdateLocalPrint = (int x) =>
                                {
                                   Task T = null;
 
@@ -66,7 +66,7 @@ namespace WelriRa
                                   }
 
                                   if(T != null)
-                                    await T;
+                                    T.Wait();
                               };
 
         private string[] _LocalPrint;
@@ -198,7 +198,7 @@ namespace WelriRa
             else
             {
                 var ID = SystemProperties.Default.System_ID;
-                ID = ID ?? Guid.NewGuid().ToString();
+                ID = string.IsNullOrEmpty(ID) ? Guid.NewGuid().ToString() : ID;
 
                 Out = new RegistrationTableEntries.System(ID);
 
@@ -216,7 +216,7 @@ namespace WelriRa
         {
             Console.WriteLine("CheckForLostSystem : {0}", x );
 
-            if (Rows.Count() == 1)
+            if (Rows.Count() == 1 && ColumnNames.Where((Name, i) => Rows.First().Field<string>(Name) == IdLib.SystemID[i]).Any())
             { 
                 return Rows.First().Field<string>("System_ID");
             }
