@@ -48,8 +48,8 @@ namespace WelriRa.UI.WPF
             InitializeComponent();
             Loaded += (S, E) =>
             {
-                // Focusing any text box clears it, so typed text is lost when a box is re-entered.
-                this.GetChildren<TextBox>().ToList().ForEach(tbx => tbx.GotFocus += (S2, E2) => tbx.Clear());
+                // Focusing any text box selects its text, so a box that is re-entered keeps what was typed.
+                this.GetChildren<TextBox>().ToList().ForEach(tbx => tbx.GotFocus += (S2, E2) => tbx.SelectAll());
             };
         }
 
