@@ -98,9 +98,9 @@ namespace Tests
         {
             if (Methods.IsOnline) return 2;
             SystemLib.Instance.Initialize();
-            Func<string[]> LocalPrint = () => new[] { Settings.Default.CPU_ID, Settings.Default.BIOS_ID, Settings.Default.HDD_ID,
-                                                      Settings.Default.MOBO_ID, Settings.Default.VGA_ID, Settings.Default.MAC_ID };
-            return LocalPrint().SequenceEqual(IdLib.SystemID) ? 0 : 1;
+            string[] LocalPrint = { Settings.Default.CPU_ID, Settings.Default.BIOS_ID, Settings.Default.HDD_ID,
+                                    Settings.Default.MOBO_ID, Settings.Default.VGA_ID, Settings.Default.MAC_ID };
+            return LocalPrint.SequenceEqual(IdLib.SystemID) ? 0 : 1;
         }
     }
 }
