@@ -2,7 +2,7 @@
 // message lands in the stand-in's folder.
 #:property Nullable=disable
 #:property PublishAot=false
-#:project ../002_Coms/Coms.csproj
+#:project ../Coms/Coms.csproj
 using System;
 using System.Net.Mail;
 using Coms;

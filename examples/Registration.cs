@@ -2,7 +2,7 @@
 // row. Offline, no server is used and the hardware print stays in the local settings.
 #:property Nullable=disable
 #:property PublishAot=false
-#:project ../003_WelriRa/WelriRa.csproj
+#:project ../WelriRa/WelriRa.csproj
 using System;
 using Tools;
 using WelriRa;

@@ -1,7 +1,7 @@
 // A small Tools.Abstract.XmlModel written to XML and read back with XmlSerializer.
 #:property Nullable=disable
 #:property PublishAot=false
-#:project ../004_ToolsAbstract/ToolsAbstract.csproj
+#:project ../ToolsAbstract/ToolsAbstract.csproj
 using System;
 using System.Collections.Generic;
 using System.IO;
