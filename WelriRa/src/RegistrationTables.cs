@@ -80,7 +80,7 @@ namespace WelriRa
             SQLTool.Write(Table);
         }
 
-        private void ApplyContsraints()
+        private void ApplyConstraints()
         {
 
             Software.Constraints.Add("PrimaryKey", new DataColumn[]
