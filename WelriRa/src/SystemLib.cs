@@ -39,29 +39,29 @@ namespace WelriRa
             Update();
         }
 
-        Action<int> UpdateLocalPrint = (int x) =>
+        Action<int> UpdateLocalPrint = (int Index) =>
                                {
                                   Task T = null;
 
-                                  switch (x)
+                                  switch (Index)
                                   {
                                       case 0:
-                                          T = Task.Run(() => SystemProperties.Default.CPU_ID = IdLib.SystemID[x] );
+                                          T = Task.Run(() => SystemProperties.Default.CPU_ID = IdLib.SystemID[Index] );
                                           break;
                                       case 1:
-                                          T = Task.Run(() => SystemProperties.Default.BIOS_ID = IdLib.SystemID[x]);
+                                          T = Task.Run(() => SystemProperties.Default.BIOS_ID = IdLib.SystemID[Index]);
                                           break;
                                       case 2:
-                                          T = Task.Run(() => SystemProperties.Default.HDD_ID = IdLib.SystemID[x]);
+                                          T = Task.Run(() => SystemProperties.Default.HDD_ID = IdLib.SystemID[Index]);
                                           break;
                                       case 3:
-                                          T = Task.Run(() => SystemProperties.Default.MOBO_ID = IdLib.SystemID[x]);
+                                          T = Task.Run(() => SystemProperties.Default.MOBO_ID = IdLib.SystemID[Index]);
                                           break;
                                       case 4:
-                                          T = Task.Run(() => SystemProperties.Default.VGA_ID = IdLib.SystemID[x]);
+                                          T = Task.Run(() => SystemProperties.Default.VGA_ID = IdLib.SystemID[Index]);
                                           break;
                                       case 5:
-                                          T = Task.Run(() => SystemProperties.Default.MAC_ID = IdLib.SystemID[x]);
+                                          T = Task.Run(() => SystemProperties.Default.MAC_ID = IdLib.SystemID[Index]);
                                           break;
                                   }
 
@@ -212,27 +212,27 @@ namespace WelriRa
             return Out;
         }
 
-        private string CheckForLostSystemID(int x, IEnumerable<DataRow> Rows)
+        private string CheckForLostSystemID(int Index, IEnumerable<DataRow> Rows)
         {
-            Console.WriteLine("CheckForLostSystem : {0}", x );
+            Console.WriteLine("CheckForLostSystem : {0}", Index );
 
             if (Rows.Count() == 1 && ColumnNames.Where((Name, i) => Rows.First().Field<string>(Name) == IdLib.SystemID[i]).Any())
             { 
                 return Rows.First().Field<string>("System_ID");
             }
 
-            if (x < 0)
+            if (Index < 0)
             {
                 return Guid.NewGuid().ToString();
             }
 
-            else if(Rows.Count( Row => Row.Field<string>(ColumnNames[x]) == IdLib.SystemID[x]) == 0)
+            else if(Rows.Count( Row => Row.Field<string>(ColumnNames[Index]) == IdLib.SystemID[Index]) == 0)
             {
-                return CheckForLostSystemID(x - 1, Rows);
+                return CheckForLostSystemID(Index - 1, Rows);
             }
             else
             {
-                return CheckForLostSystemID(x - 1, Rows.Where(Row => Row.Field<string>(ColumnNames[x]) == IdLib.SystemID[x]) );
+                return CheckForLostSystemID(Index - 1, Rows.Where(Row => Row.Field<string>(ColumnNames[Index]) == IdLib.SystemID[Index]) );
             }
         }
 
