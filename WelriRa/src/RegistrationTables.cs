@@ -109,7 +109,6 @@ namespace WelriRa
                 .ForEach(DT =>
                 {
                     DT.Dispose();
-                    DT = null;
                 });
 
             Instance.SQLTool.Dispose();
